@@ -71,7 +71,7 @@ namespace Basics.DataMapper.Common
             {
                 column = new DataColumn();
                 column.ColumnName = prop.Name;
-                column.DataType = prop.PropertyType;
+                column.DataType = System.Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType;
                 dt.Columns.Add(column);
             }
 
