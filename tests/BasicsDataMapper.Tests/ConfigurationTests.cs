@@ -87,29 +87,30 @@ namespace BasicsDataMapper.Tests
         }
 
         [Theory]
-        [InlineData(DropinCable.NoData, false)]
-        [InlineData((DropinCable)1, true)]
-        public void MapConfiguration_Starting_OneRowPerConfigurationOfTheRange(DropinCable cable, bool cableFlags)
+        [InlineData(DropinCable.NoData, false, "L1", "Diesel engine", "Two")]
+        [InlineData((DropinCable)1, true, "L2", "Moteur diesel", "Deux")]
+        public void MapConfiguration_Starting_OneRowPerConfigurationOfTheRange(DropinCable cable, bool cableFlags, string language, string motorType, string number)
         {
             ConfigurationStarting second = Starting("SBH", 2, "IEC");
             ConfigurationStarting first = Starting("SBH", 1, null);
             SystemStarting system = new SystemStarting
             {
                 SystemId = 5, Configurations = new EntityCollection<Configuration> { second, Starting("SBM", 0, null), first },
-                MotorType = new MotorType { MotorTypeReference = "DIESEL", MotorTypeDesignation = "Diesel engine" }, DisplacementUnit = new EngineDisplacementUnit(),
+                MotorType = new MotorType { MotorTypeReference = "DIESEL", MotorTypeDesignation = "Diesel engine", MotorTypeDesignationL2 = "Moteur diesel" }, DisplacementUnit = new EngineDisplacementUnit(),
                 SizingStandard = new SizingStandard { SizingStandardDesignation = "IEC 60623" }, MotorModel = new StartingModel(), Manufacturer = new StartingManufacturer(),
-                StarterMotorsNumber = new StarterMotorsNumber { StarterMotorsNumberDesignation = "2" }, OilType = new OilType(), BaseCrackingCurrent = 900,
+                StarterMotorsNumber = new StarterMotorsNumber { StarterMotorsNumberDesignation = "Two", StarterMotorsNumberDesignationL2 = "Deux" }, OilType = new OilType(), BaseCrackingCurrent = 900,
                 DisplacementStartingPower = 12, CellNumber = 18, TotalCranckingTime = 10, ContinuousLoadBeforeStarting = 2, DropinCable = cable, WithSpecificCable = true, WithTwoMetersCable = true
             };
 
-            SavedStartingConfigurationDataTable table = Builders.Mapper(null, "L2").MapConfiguration(system, first);
+            SavedStartingConfigurationDataTable table = Builders.Mapper(null, language).MapConfiguration(system, first);
 
             Assert.Equal(2, table.Rows.Count);
             Assert.Equal(10.0, table.Rows[0]["TotalCranckingTime"]);
             Assert.Equal(2.0, table.Rows[0]["ContinuousLoadBeforeStarting"]);
             Assert.Equal(30.0, table.Rows[1]["TotalCranckingTime"]);
             Assert.Equal(4.0, table.Rows[1]["ContinuousLoadBeforeStarting"]);
-            Assert.Equal("Diesel engine", table.Rows[0]["MotorTypeReferenceWith"]);
+            Assert.Equal(motorType, table.Rows[0]["MotorTypeReferenceWith"]);
+            Assert.Equal(number, table.Rows[1]["NumberWith"]);
             Assert.Equal("IEC 60623", table.Rows[0]["SizingStandardReferenceWith"]);
             Assert.Equal("5", table.Rows[1]["StartingReference"]);
             Assert.Equal(cableFlags, table.Rows[0]["WithSpecificCable"]);

@@ -4,6 +4,7 @@ namespace Basics.Entities
     {
         public string MotorTypeReference { get; set; }
         public string MotorTypeDesignation { get; set; }
+        public string MotorTypeDesignationL2 { get; set; }
     }
 
     public class EngineDisplacementUnit
@@ -30,6 +31,7 @@ namespace Basics.Entities
     public class StarterMotorsNumber
     {
         public string StarterMotorsNumberDesignation { get; set; }
+        public string StarterMotorsNumberDesignationL2 { get; set; }
     }
 
     public class SizingStandard
