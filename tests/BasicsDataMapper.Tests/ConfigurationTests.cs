@@ -33,11 +33,13 @@ namespace BasicsDataMapper.Tests
 
             DataRow row = Assert.Single(table);
             Assert.Equal(expectedElectrolyte, row["ElectrolyteVariant"]);
-            Assert.Equal("PP box", row["CellContainerMaterial"]);
+            Assert.Equal("Polypropylene", row["CellContainerMaterial"]);
             Assert.Equal("Flip-top", row["VentType"]);
             Assert.Equal("E", electrolyte.Designation);
             Assert.Equal("PP box", container.Designation);
             Assert.NotSame(vent, config.VentType);
+            DataRow bare = Assert.Single(Builders.Mapper(null).MapConfiguration(Builders.En, config));
+            Assert.Equal(new object[] { rangeElectrolyte, "Polypropylene" }, new[] { bare["ElectrolyteVariant"], bare["CellContainerMaterial"] });
         }
 
         private static SystemPhoto PhotoSystem(SystemType type)

@@ -77,6 +77,7 @@ namespace BasicsDataMapper.Tests
         {
             Configuration config = TcoConfig(1000, 80);
             Configuration tco = TcoConfig(600, 120);
+            config.TcoBlocks[5].Operations[0].Columns[0].Value = "";
 
             TcoCumulativeCurveDataTable table = Builders.Mapper(null).MapTcoBreakDownCurve(null, config, tco);
 
@@ -119,12 +120,15 @@ namespace BasicsDataMapper.Tests
             refData.LstTcoStandardOperationDetails.AddRange(new[] { Detail("IEEE 1106", 0, 1), Detail("IEEE 1188", 1, 1) });
             Configuration config = TcoConfig(1000, 80);
             config.CellRange.BrandReference = brand;
+            if (brand == "All")
+                config.TCONominaltemperature = config.TCOExpectedLife = null;
 
             TcoConfigDataRow row = Assert.Single(Builders.Mapper(refData).MapTcoConfig(null, config, Builders.En));
 
             Assert.Equal("24 x SBM 100", row.Designation);
             Assert.Equal(brand == "All" ? row.Designation : "24 x E100", row.DesignationHeader);
             Assert.Equal("IEEE 1188", row.StandardReference);
+            Assert.Equal(brand == "All", row.IsNull("TCOExpectedLife"));
             Assert.Equal(config.TcoBlocks.Take(5).Select(b => b.BlockSummaryAmount), new[] { row.InstallationCost, row.MaintenanceCost, row.OperationCost, row.ReReInstallCost, row.UnPlanDownCost });
         }
 
@@ -156,7 +160,7 @@ namespace BasicsDataMapper.Tests
             config.TcoConfigBis = new Configuration { CellRange = new CellRange { RangeCode = bisRange } };
             Func<int, int?, int?, string> line = (id, a, b) => string.Join(" ", id, (fr ? "f" : "d") + id, a, b, a + 1, b + 1);
 
-            TcoMaintenaceValueDataTable table = Builders.Mapper(refData).MapTcoMaintenanceStandardValue(null, config, fr ? Builders.Fr : Builders.En);
+            TcoMaintenaceValueDataTable table = Builders.Mapper(refData).MapTcoMaintenanceStandardValue(null, config, fr ? Builders.Fr : null);
 
             Assert.Equal(bisRange == "SBM" ? new[] { line(3, 4, 4), line(1, 12, 12) } : new[] { line(2, 3, null), line(1, 6, 12), line(3, null, 4) }, table.Select(r => string.Join(" ", r.ItemArray)));
         }

@@ -44,7 +44,7 @@ namespace BasicsDataMapper.Tests
             refData.LstChargeStates.Add(new ChargeState { ChargeStateReference = "2", ChargeStateDesignation = "Charged", ChargeStateDesignationL2 = "Chargé" });
             refData.LstLanguages.Add(new Language { LanguageReference = "FR", LanguageDesignation = "French", LanguageDesignationL2 = "Français" });
             refData.LstElectrolyteTypes.Add(new ElectrolyteType { ElectrolyteTypeReference = "KOH", Cold = "KOH cold" });
-            Configuration config = Config(batteries, Line(Kind.CellBlock1, "B", 3), Line(Kind.CellBlock2, "B", 6), Line(Kind.StandPart1, "S1"), Line(Kind.StandPart2, "S2", 2));
+            Configuration config = Config(batteries, Line(Kind.CellBlock1, "B", 3), Line(Kind.CellBlock2, "B", 6), Line(Kind.CellBlock3, "X", 4), Line(Kind.StandPart1, "S1"), Line(Kind.StandPart2, "S2", 2));
             config.LayoutType = layout;
             config.CellRange = new CellRange { ElectrolyteTypeReference = "KOH" };
             PartList list = config.PartList;
@@ -58,7 +58,7 @@ namespace BasicsDataMapper.Tests
             string[] labels = fr ? new[] { "Chargé", "Français" } : new[] { "Charged", "French" };
             string[] columns = { "SalesmanID", "SalesmanNameWith", "CustomerName", "CustomerSiebelReference", "ElectrolyteVariant", "ChargeStateReferenceWith", "LanguageReferenceWith" };
             Assert.Equal(new object[] { 7, "??", "Acme", "S-1", "KOH cold" }.Concat(labels), columns.Select(c => row[c]));
-            Assert.Equal((batteries > 1 ? batteries + " x " : "") + (3 + 6) * 2 / batteries + " x SBM" + layoutLabel, row["Titre"]);
+            Assert.Equal((batteries > 1 ? batteries + " x " : "") + ((3 + 6) * 2 + 4) / batteries + " x SBM" + layoutLabel, row["Titre"]);
             Assert.Equal("S1 + 2 x S2\r\n" + (fr ? "\r\n(Sans support)" : ""), row["TitreChantier"]);
         }
 

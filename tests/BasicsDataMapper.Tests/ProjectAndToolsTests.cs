@@ -118,17 +118,21 @@ namespace BasicsDataMapper.Tests
         }
 
         [Fact]
-        public void TableToEntity_DBNullValueType_GivesDefault()
+        public void TableToEntity_DBNullValueType_GivesDefault_IntGivesEnum()
         {
             DataTable table = new DataTable();
             table.Columns.Add("SystemId", typeof(int));
+            table.Columns.Add("Type", typeof(int));
+            table.Columns.Add("PrefDimensionUnit", typeof(int));
             table.Rows.Add(DBNull.Value);
-            table.Rows.Add(5);
+            table.Rows.Add(5, 2, 1);
 
             SystemData filled = MappingDataSetToEntitiyTools.ConvertDataRowToOne(table.Rows[1], new SystemData { SystemId = 1 });
 
             Assert.Equal(0, MappingDataSetToEntitiyTools.ConvertDataTableToMany<DataTable, SystemData>(table)[0].SystemId);
             Assert.Equal(5, filled.SystemId);
+            Assert.Equal(PartListRowType.CellBlock3, MappingDataSetToEntitiyTools.ConvertDataRowToOne(table.Rows[1], new PartListRow()).Type);
+            Assert.Equal(UnitLength.MM, MappingDataSetToEntitiyTools.ConvertDataRowToOne(table.Rows[1], new Preference()).PrefDimensionUnit);
         }
     }
 }

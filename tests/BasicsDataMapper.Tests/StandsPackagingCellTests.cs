@@ -98,7 +98,7 @@ namespace BasicsDataMapper.Tests
 
             DataRow row = Assert.Single(table);
             Assert.Equal(expected, row["ConfigurationDesignation"]);
-            Assert.Equal("Pallet", row["PackedTypeReferenceWith"]);
+            Assert.Equal("Palette", row["PackedTypeReferenceWith"]);
             Assert.Equal("Charged", row["StateChargeWith"]);
         }
 

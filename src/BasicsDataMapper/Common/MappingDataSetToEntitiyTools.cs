@@ -77,11 +77,12 @@ namespace Basics.DataMapper.Common
 
         private static void FillData<O>(PropertyInfo[] properties, DataRow dr, ref O obj) where O : new()
         {
+            object boxed = obj;
             foreach (DataColumn column in dr.Table.Columns)
             {
                 string columnName = column.ColumnName;
 
-                if (properties.Any(p => p.Name.ToUpper() == columnName.ToUpper()))
+                if (properties.Any(p => p.Name.ToUpperInvariant() == columnName.ToUpperInvariant()))
                 {
                     PropertyInfo property = properties.FirstOrDefault(p => p.Name.ToUpperInvariant() == columnName.ToUpperInvariant());
                     Type entityFieldType = property.PropertyType;
@@ -89,10 +90,11 @@ namespace Basics.DataMapper.Common
 
                     if (property.GetSetMethod() != null)
                     {
-                        property.SetValue(obj, val, null);
+                        property.SetValue(boxed, val, null);
                     }
                 }
             }
+            obj = (O)boxed;
         }
 
         private static object GetDataSetValue(object valeur, Type targetType)
@@ -107,12 +109,12 @@ namespace Basics.DataMapper.Common
             {
                 Type checkNullable = Nullable.GetUnderlyingType(targetType) ?? targetType;
 
-                if (targetType.Namespace == "Basics.Entities")
+                if (targetType.Namespace == "Basics.Entities" && !targetType.IsEnum)
                 {
                     return null;
                 }
 
-                result = Convert.ChangeType(valeur, checkNullable);
+                result = checkNullable.IsEnum ? Enum.ToObject(checkNullable, valeur) : Convert.ChangeType(valeur, checkNullable);
             }
 
             return result;

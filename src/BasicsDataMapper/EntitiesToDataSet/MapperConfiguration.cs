@@ -94,12 +94,12 @@ namespace Basics.DataMapper.EntitiesToDataSet
             if (obj.CellContainerMaterial!=null)
             {
                 obj.CellContainerMaterial = obj.CellContainerMaterial.Copy();
-                obj.CellContainerMaterial.Designation = GetContainerMaterialReference(_refDataContext.LstContainerMaterials, obj.CellContainerMaterial);
+                obj.CellContainerMaterial.Designation = GetContainerMaterialReference(_refDataContext?.LstContainerMaterials, obj.CellContainerMaterial);
             }
             if (obj.ElectrolyteVariant != null)
             {
                 obj.ElectrolyteVariant = obj.ElectrolyteVariant.Copy();
-                obj.ElectrolyteVariant.Designation = GetElectrolyteReference(_refDataContext.LstElectrolyteTypes,obj.CellRange, obj.ElectrolyteVariant);
+                obj.ElectrolyteVariant.Designation = GetElectrolyteReference(_refDataContext?.LstElectrolyteTypes,obj.CellRange, obj.ElectrolyteVariant);
             }
             if (obj.VentType != null)
             {
@@ -434,11 +434,11 @@ namespace Basics.DataMapper.EntitiesToDataSet
                 {
                     switch (ci.TwoLetterISOLanguageName)
                     {
-                        case "fr":
+                        case "en":
                             if (!String.IsNullOrEmpty(pt.PackedTypeDesignation))
                                 labelVal = pt.PackedTypeDesignation;
                             break;
-                        case "EN":
+                        case "fr":
                             if (!String.IsNullOrEmpty(pt.PackedTypeDesignationL2))
                                 labelVal = pt.PackedTypeDesignationL2;
                             break;
@@ -914,12 +914,12 @@ namespace Basics.DataMapper.EntitiesToDataSet
             if (_orderPartList.ElectrolyteVariant != null)
             {
                 _orderPartList.ElectrolyteVariant = _orderPartList.ElectrolyteVariant.Copy();
-                _orderPartList.ElectrolyteVariant.Designation = GetElectrolyteReference(_refDataContext.LstElectrolyteTypes, currentConfig.CellRange,_orderPartList.ElectrolyteVariant);
+                _orderPartList.ElectrolyteVariant.Designation = GetElectrolyteReference(_refDataContext?.LstElectrolyteTypes, currentConfig.CellRange,_orderPartList.ElectrolyteVariant);
             }
             if (_orderPartList.CellContainerMaterial != null)
             {
                 _orderPartList.CellContainerMaterial = _orderPartList.CellContainerMaterial.Copy();
-                _orderPartList.CellContainerMaterial.Designation = GetContainerMaterialReference(_refDataContext.LstContainerMaterials, _orderPartList.CellContainerMaterial);
+                _orderPartList.CellContainerMaterial.Designation = GetContainerMaterialReference(_refDataContext?.LstContainerMaterials, _orderPartList.CellContainerMaterial);
             }
 
             _orderPartList.SalesmanID = _user.Preference.SalesmanID;
@@ -940,7 +940,7 @@ namespace Basics.DataMapper.EntitiesToDataSet
                 {
                     if (partListDetail.Type >= PartListRowType.CellBlock1 && partListDetail.Type <= PartListRowType.CellBlock10 && !String.IsNullOrEmpty(partListDetail.Description))
                     {
-                        var block = currentConfig.Element.Blocks.First(c => c.PartNumber == partListDetail.PartNumber);
+                        var block = currentConfig.Element.Blocks.FirstOrDefault(c => c.PartNumber == partListDetail.PartNumber);
                         if (block != null)
                             m_cellsNumber += partListDetail.Quantity * block.BlockIndex;
                         else
@@ -1026,11 +1026,11 @@ namespace Basics.DataMapper.EntitiesToDataSet
                 {
                     switch (ci.TwoLetterISOLanguageName)
                     {
-                        case "fr":
+                        case "en":
                             if (!String.IsNullOrEmpty(pt.PackedTypeDesignation))
                                 labelVal = pt.PackedTypeDesignation;
                             break;
-                        case "EN":
+                        case "fr":
                             if (!String.IsNullOrEmpty(pt.PackedTypeDesignationL2))
                                 labelVal = pt.PackedTypeDesignationL2;
                             break;
@@ -1044,6 +1044,7 @@ namespace Basics.DataMapper.EntitiesToDataSet
                 _orderPartList.PackedTypeReferenceWith = labelVal;
             }
 
+            labelVal = "";
             ChargeState st =  _refDataContext==null?null: _refDataContext.LstChargeStates.FirstOrDefault(p => p.ChargeStateReference == Convert.ToInt32(_orderPartList.ChargeStateReference).ToString());
 
             if (st != null)
@@ -1473,7 +1474,8 @@ namespace Basics.DataMapper.EntitiesToDataSet
                 }
 
                 gallaviaOp = gallaviaOp / gallavia0 * 100;
-                vrlaOp = vrlaOp / vrla0 * 100;
+                if (vrla0 != 0)
+                    vrlaOp = vrlaOp / vrla0 * 100;
 
                 FootPrintCurveRow row = dt.NewFootPrintCurveRow();
                 row.GallaviaLest = gallaviaOp;
@@ -1501,7 +1503,7 @@ namespace Basics.DataMapper.EntitiesToDataSet
         {
             ElectrolyteType elect = null;
             string res = CellRange.ElectrolyteTypeReference;
-            elect = lstElectrolytes.FirstOrDefault(c => c.ElectrolyteTypeReference == CellRange.ElectrolyteTypeReference);
+            elect = lstElectrolytes?.FirstOrDefault(c => c.ElectrolyteTypeReference == CellRange.ElectrolyteTypeReference);
             if (elect != null && variant != null)
             {
                 switch (variant.CellVariantId)
@@ -1530,7 +1532,7 @@ namespace Basics.DataMapper.EntitiesToDataSet
                 {
                     CellContainerMaterial.Designation = cm.ContainerMaterialDesignation;
                 }
-                return tmp;
+                return CellContainerMaterial.Designation;
             }
             return "";
         }
@@ -1540,7 +1542,7 @@ namespace Basics.DataMapper.EntitiesToDataSet
             TcoCumulativeCurveDataTable dt = new TcoCumulativeCurveDataTable();
             double R2 = 0;
             Tco operation = config.TcoBlocks.FirstOrDefault(c => c.TcoOperationType.TcoOperationTypeReference == "FinancialConsideration").Operations.FirstOrDefault(o => o.OperationReference == "F1");
-            if(operation != null)
+            if(operation != null && operation.Columns[0].Value != null && operation.Columns[0].Value.ToString()!="")
             {
                 R2 = double.Parse(operation.Columns[0].Value.ToString())/100;
             }
@@ -1718,12 +1720,15 @@ namespace Basics.DataMapper.EntitiesToDataSet
             row.EnvironCO2Usephase = config.CellRange.EnvironCO2Usephase == null ? 0 : (double)config.CellRange.EnvironCO2Usephase.Value;
             row.CellsNumberConstant = config.CellRange.CellsNumberConstant == null ? 0 : (double)config.CellRange.CellsNumberConstant.Value;
             row.RangeCode = config.CellRange.RangeCode + (config.TCOBDesignationActive ? " BMS" : "");
-            row.NominalTemperature = (double)config.TCONominaltemperature.Value;
+            if (config.TCONominaltemperature != null)
+                row.NominalTemperature = (double)config.TCONominaltemperature.Value;
             row.NbString = config.BatteryNumber.ToString();
             row.TCOBatteryVoltage = (double)config.TCOBatteryVoltage.Value;
             row.TCOBatteryPower = (double)config.TCOBatteryPower.Value;
-            row.TCONominaltemperature = (double)config.TCONominaltemperature.Value;
-            row.TCOExpectedLife = (double)config.TCOExpectedLife.Value;
+            if (config.TCONominaltemperature != null)
+                row.TCONominaltemperature = (double)config.TCONominaltemperature.Value;
+            if (config.TCOExpectedLife != null)
+                row.TCOExpectedLife = (double)config.TCOExpectedLife.Value;
             row.TCOCalculatedLife = (double)config.TCOCalculatedLife.Value;
             row.TCOToppingInterval = (double)config.TCOToppingInterval.Value;
             row.InstallationCost = config.TcoBlocks.FirstOrDefault(b => b.TcoOperationType.TcoOperationTypeReference == "InstallationCost").BlockSummaryAmount;
@@ -1801,7 +1806,7 @@ namespace Basics.DataMapper.EntitiesToDataSet
             {
                 TcoMaintenaceValueRow row = dt.NewTcoMaintenaceValueRow();
                 row.TcoOperationID = osd.TcoOperationID;
-                switch (ci.TwoLetterISOLanguageName.ToLower())
+                switch (ci?.TwoLetterISOLanguageName.ToLower())
                 {
                     case "fr":
                         row.Descritpion = osd.TcoOperation.TcoOperationDescriptionL2;
@@ -1824,7 +1829,7 @@ namespace Basics.DataMapper.EntitiesToDataSet
                 if (row == null)
                 {
                     row = dt.NewTcoMaintenaceValueRow();
-                    switch (ci.TwoLetterISOLanguageName.ToLower())
+                    switch (ci?.TwoLetterISOLanguageName.ToLower())
                     {
                         case "fr":
                             row.Descritpion = osd.TcoOperation.TcoOperationDescriptionL2;
