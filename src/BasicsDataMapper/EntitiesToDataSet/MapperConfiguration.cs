@@ -1526,7 +1526,6 @@ namespace Basics.DataMapper.EntitiesToDataSet
         {
             if (CellContainerMaterial != null)
             {
-                string tmp = CellContainerMaterial.Designation;
                 ContainerMaterial cm = _refDataContext==null?null:LstContainerMaterials.FirstOrDefault(p => p.ContainerMaterialType == CellContainerMaterial.CellVariantId);
                 if (cm != null)
                 {
