@@ -178,7 +178,7 @@ namespace Basics.DataMapper.EntitiesToDataSet
                 tmpConf.CellNumber = system.CellNumber.Value;
                 tmpConf.BatteryStateOfCharge = system.BatteryStateOfCharge;
                 tmpConf.MinimumCellVoltage = system.MinimumCellVoltage;
-                tmpConf.StartingBatteryChargeMethod = (int)system.StartingChargeMethod;
+                tmpConf.StartingBatteryChargeMethod = system.StartingChargeMethod;
                 tmpConf.StarterMotorVoltageValue = system.StarterMotorVoltageValue;
                 tmpConf.SizingStandardReferenceWith = system.SizingStandard.SizingStandardDesignation;
                 tmpConf.StartingModelReferenceWith = system.MotorModel.StartingModelDesignation;
@@ -1441,36 +1441,36 @@ namespace Basics.DataMapper.EntitiesToDataSet
             double gallavia0 = 0;
             double vrla0 = 0;
 
-            gallavia0 = (double)config.CellRange.L0.Value * Math.Pow(0.5, ((double)25 - (double)config.CellRange.T0.Value) / (double)config.CellRange.T1.Value);
+            gallavia0 = (double)config.CellRange.L0.Value * Math.Pow(0.5, (25 - (double)config.CellRange.T0.Value) / (double)config.CellRange.T1.Value);
 
             if (!isTco)
             {
                 if (config.EnvironmentalFootprint.Count > 1)
                 {
-                    vrla0 = (double)config.EnvironmentalFootprint[1].L0.Value * Math.Pow(0.5, ((double)25 - (double)config.EnvironmentalFootprint[1].T0.Value) / (double)config.EnvironmentalFootprint[1].T1.Value);
+                    vrla0 = (double)config.EnvironmentalFootprint[1].L0.Value * Math.Pow(0.5, (25 - (double)config.EnvironmentalFootprint[1].T0.Value) / (double)config.EnvironmentalFootprint[1].T1.Value);
                 }
             }
             else
             {
-                vrla0 = (double)configTco.CellRange.L0.Value * Math.Pow(0.5, ((double)25 - (double)configTco.CellRange.T0.Value) / (double)configTco.CellRange.T1.Value);
+                vrla0 = (double)configTco.CellRange.L0.Value * Math.Pow(0.5, (25 - (double)configTco.CellRange.T0.Value) / (double)configTco.CellRange.T1.Value);
             }
 
             MappingEntityToDataSetTools.ConvertManyToDataTable(config.EnvironmentalFootprint.ToList(), ref dt);
 
             for (double i = 25; i <= 55; i+=0.25)
             {
-                gallaviaOp = (double)config.CellRange.L0.Value * Math.Pow(0.5, ((double)i - (double)config.CellRange.T0.Value) / (double)config.CellRange.T1.Value);
+                gallaviaOp = (double)config.CellRange.L0.Value * Math.Pow(0.5, (i - (double)config.CellRange.T0.Value) / (double)config.CellRange.T1.Value);
 
                 if (!isTco)
                 {
                     if (config.EnvironmentalFootprint.Count > 1)
                     {
-                        vrlaOp = (double)config.EnvironmentalFootprint[1].L0.Value * Math.Pow(0.5, ((double)i - (double)config.EnvironmentalFootprint[1].T0.Value) / (double)config.EnvironmentalFootprint[1].T1.Value);
+                        vrlaOp = (double)config.EnvironmentalFootprint[1].L0.Value * Math.Pow(0.5, (i - (double)config.EnvironmentalFootprint[1].T0.Value) / (double)config.EnvironmentalFootprint[1].T1.Value);
                     }
                 }
                 else
                 {
-                    vrlaOp = (double)configTco.CellRange.L0.Value * Math.Pow(0.5, ((double)i - (double)configTco.CellRange.T0.Value) / (double)configTco.CellRange.T1.Value);
+                    vrlaOp = (double)configTco.CellRange.L0.Value * Math.Pow(0.5, (i - (double)configTco.CellRange.T0.Value) / (double)configTco.CellRange.T1.Value);
                 }
 
                 gallaviaOp = gallaviaOp / gallavia0 * 100;
@@ -1493,7 +1493,7 @@ namespace Basics.DataMapper.EntitiesToDataSet
             {
                 foreach (var lstpart in obj.ListDetails)
                 {
-                    MappingEntityToDataSetTools.ConvertManyToDataTable(lstpart.Where(c => (int)c.Type >= (int)PartListRowType.CellBlock1 && (int)c.Type <= (int)PartListRowType.StandPart8).ToList(), ref dtBlocks);
+                    MappingEntityToDataSetTools.ConvertManyToDataTable(lstpart.Where(c => c.Type >= PartListRowType.CellBlock1 && c.Type <= PartListRowType.StandPart8).ToList(), ref dtBlocks);
                 }
             }
             return dtBlocks;
@@ -1578,7 +1578,7 @@ namespace Basics.DataMapper.EntitiesToDataSet
                 }
                 else
                 {
-                    row.GallaviaCost = (double)config.TcoBlocks[i].BlockSummaryAmount;
+                    row.GallaviaCost = config.TcoBlocks[i].BlockSummaryAmount;
                 }
 
                 row.Currency = config.TcoBlocks[i].BlockSummaryUnit;
