@@ -21,8 +21,7 @@ namespace Basics.DataMapper.Common
             {
                 foreach (O t in listOfObject)
                 {
-                    var o = t;
-                    FillData(properties, dt, o);
+                    FillData(properties, dt, t);
                 }
             }
         }

@@ -139,7 +139,6 @@ namespace Basics.DataMapper.EntitiesToDataSet
             config.TypicalMonthBatteryRechargeEfficiency = system.TypicalMonthBatteryRechargeEfficiency;
             config.TemperatureValue = system.TemperatureValue.TemperatureValue;
             config.Tem_TemperatureValue = system.Tem_TemperatureValue.TemperatureValue;
-            config.CellChargeVoltInfo = config.CellChargeVoltInfo;
 
             config.PhotoVoltaicReference = system.PhotoRef();
 
@@ -290,9 +289,8 @@ namespace Basics.DataMapper.EntitiesToDataSet
 
         public BasicsDataAccess.DsProject.ChartLoadProfileDataTable MapChartLoadProfiles(SystemIEEE obj)
         {
-            var lstLc = obj.ChartLoadProfiles;
             BasicsDataAccess.DsProject.ChartLoadProfileDataTable dtLoadProfilesCalc = new BasicsDataAccess.DsProject.ChartLoadProfileDataTable();
-            MappingEntityToDataSetTools.ConvertManyToDataTable(lstLc, ref dtLoadProfilesCalc);
+            MappingEntityToDataSetTools.ConvertManyToDataTable(obj.ChartLoadProfiles, ref dtLoadProfilesCalc);
             return dtLoadProfilesCalc;
         }
 
@@ -1228,14 +1226,13 @@ namespace Basics.DataMapper.EntitiesToDataSet
             OrderPartListAccessoryDataTable dt = new OrderPartListAccessoryDataTable();
             var partList = concurrentConfig.PartList;
 
-            List<Accessory> lstAccess = lstAccessories;
-            if (lstAccess == null || lstAccess.Count == 0)
+            if (lstAccessories == null || lstAccessories.Count == 0)
                 return dt;
-            foreach (var item in lstAccess)
+            foreach (var item in lstAccessories)
             {
                 if(item.LineNumber==null || item.LineNumber==0)
                 {
-                    item.LineNumber = (lstAccess.IndexOf(item) + 1) * 10;
+                    item.LineNumber = (lstAccessories.IndexOf(item) + 1) * 10;
                 }
                 string labelAccess = "";
                 if (item != null)
@@ -1256,18 +1253,11 @@ namespace Basics.DataMapper.EntitiesToDataSet
                             break;
                     }
                 }
-                string part = "";
-                if (item != null)
-                {
-                    part = item.AccesssoryPartnumber; 
-                }
-
                 item.AccesssoryIDWith = labelAccess;
-                item.AccesssoryPartnumber = part;
                 item.OrderPartListID = partList.OrderPartListID;
                 item.OrderID = partList.OrderID;
             }
-            MappingEntityToDataSetTools.ConvertManyToDataTable(lstAccess, ref dt);
+            MappingEntityToDataSetTools.ConvertManyToDataTable(lstAccessories, ref dt);
 
             return dt;
         }
