@@ -107,14 +107,14 @@ namespace Basics.DataMapper.Common
             }
             else
             {
-                Type checkNullable = Nullable.GetUnderlyingType(targetType) ?? targetType;
+                Type underlyingType = Nullable.GetUnderlyingType(targetType) ?? targetType;
 
                 if (targetType.Namespace == "Basics.Entities" && !targetType.IsEnum)
                 {
                     return null;
                 }
 
-                result = checkNullable.IsEnum ? Enum.ToObject(checkNullable, valeur) : Convert.ChangeType(valeur, checkNullable);
+                result = underlyingType.IsEnum ? Enum.ToObject(underlyingType, valeur) : Convert.ChangeType(valeur, underlyingType);
             }
 
             return result;

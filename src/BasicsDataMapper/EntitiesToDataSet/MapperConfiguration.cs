@@ -42,8 +42,8 @@ namespace Basics.DataMapper.EntitiesToDataSet
             try
             {
                 string labelVal = "";
-                String mainSep = ci.TwoLetterISOLanguageName.ToLower();
-                if (mainSep == "fr")
+                String language = ci.TwoLetterISOLanguageName.ToLower();
+                if (language == "fr")
                 {
                     labelVal = _refDataContext.LstTranslations.FirstOrDefault(t=>t.TranslationReference == key).TranslationValueL2;
                 }
@@ -933,16 +933,16 @@ namespace Basics.DataMapper.EntitiesToDataSet
             if (!String.IsNullOrEmpty(_orderPartList.EquippedElementPartNumber))
             {
                 addKitParts = _orderPartList.EquippedElementDesignation;
-                int m_cellsNumber = 0;
+                int cellsNumber = 0;
                 foreach (var partListDetail in lstLines)
                 {
                     if (partListDetail.Type >= PartListRowType.CellBlock1 && partListDetail.Type <= PartListRowType.CellBlock10 && !String.IsNullOrEmpty(partListDetail.Description))
                     {
                         var block = currentConfig.Element.Blocks.FirstOrDefault(c => c.PartNumber == partListDetail.PartNumber);
                         if (block != null)
-                            m_cellsNumber += partListDetail.Quantity * block.BlockIndex;
+                            cellsNumber += partListDetail.Quantity * block.BlockIndex;
                         else
-                            m_cellsNumber += partListDetail.Quantity;
+                            cellsNumber += partListDetail.Quantity;
                     }
                 }
 
@@ -950,13 +950,13 @@ namespace Basics.DataMapper.EntitiesToDataSet
 
                 if (currentConfig.BatteryNumber > 1)
                 {
-                    nbBlocsPart = (int)Decimal.Round((decimal)m_cellsNumber / currentConfig.BatteryNumber, 0);
+                    nbBlocsPart = (int)Decimal.Round((decimal)cellsNumber / currentConfig.BatteryNumber, 0);
 
                     label = currentConfig.BatteryNumber.ToString() + " x " + nbBlocsPart.ToString() + " x " + label;
                 }
                 else
                 {
-                    label = m_cellsNumber.ToString() + " x " + label;
+                    label = cellsNumber.ToString() + " x " + label;
                 }
 
                 if(_orderPartList.OutputTypeReference == OutputType.OnStandDetails || _orderPartList.OutputTypeReference == OutputType.OnStandConfiguration)
